@@ -295,6 +295,21 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
         }
 
 
+        // TM results of the period for the employees, office, area and pay group given; an empty one means any
+        public List<V_TimeManagement_Result> Get_Data_TM_to_Payroll(string _st_dt, string _en_dt, string emp_id_st, string emp_id_en, string office, string area, string paygroup)
+        {
+            if (emp_id_en == "")
+            {
+                emp_id_en = emp_id_st;
+            }
+            return Db.Set<V_TimeManagement_Result>().Where(a => string.CompareOrdinal(a.periode, _st_dt) >= 0 && string.CompareOrdinal(a.periode, _en_dt) <= 0
+                && string.CompareOrdinal(a.emp_id, emp_id_st) >= 0 && string.CompareOrdinal(a.emp_id, emp_id_en) <= 0
+                && (string.IsNullOrEmpty(office) || a.office == office)
+                && (string.IsNullOrEmpty(area) || a.area == area)
+                && (string.IsNullOrEmpty(paygroup) || a.pay_group == paygroup)).ToList();
+        }
+
+
         public ArrayList GetList(string _dt_py, string _st_dt, string _en_dt, string emp_id_st, string emp_id_en, string office, string area, string paygroup)
         {
 
