@@ -4,10 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using DORRILIN.ZentaRa.Extended.HR.TM;
+using SolreraIS.ZentaRa.Product.Core.BusinessComponent;
 using SolreraIS.ZentaRa.Product.Core.DataComponent;
 
 // Does the host's part: loads the stand-in database from a JSON file and calls one job.
 // usage: <db.json> <landscape> list|transfer <_dt_py> <_st_dt> <_en_dt> <emp_id_st> <emp_id_en> <office> <area> <paygroup>
+//    or: <db.json> <landscape> validate <mdType> <itypeMode> <forceAction> [<field>=<value>...]
 public class Program
 {
     public static void Main(string[] args)
@@ -20,6 +22,10 @@ public class Program
                 if (table.Name == "base_cust_parameter")
                 {
                     db.base_cust_parameter.AddRange(table.Value.Deserialize<List<base_cust_parameter>>());
+                }
+                else if (table.Name == "hr_cust_md_conf")
+                {
+                    db.hr_cust_md_conf.AddRange(table.Value.Deserialize<List<hr_cust_md_conf>>());
                 }
                 else if (table.Name == "V_TimeManagement")
                 {
@@ -51,6 +57,27 @@ public class Program
             {
                 Console.WriteLine(JsonSerializer.Serialize(row));
             }
+        }
+        else if (args[2] == "validate")
+        {
+            // the product's save: keyEntity empty, dataEntity from the pairs
+            Dictionary<string, object> dataEntity = new Dictionary<string, object>();
+            for (int i = 6; i < args.Length; i++)
+            {
+                string[] pair = args[i].Split(new char[] { '=' }, 2);
+                dataEntity[pair[0]] = pair[1];
+            }
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters["mdType"] = args[3];
+            parameters["landscape"] = landscape;
+            parameters["ent"] = db;
+            parameters["itypeMode"] = (InfotypeMode)Enum.Parse(typeof(InfotypeMode), args[4], true);
+            parameters["integrate"] = false;
+            parameters["forceAction"] = bool.Parse(args[5]);
+            parameters["keyEntity"] = new Dictionary<string, object>();
+            parameters["dataEntity"] = dataEntity;
+            new HR_TM_DORRILIN_Temp().CheckValidationTM(ref parameters);
+            Console.WriteLine(parameters.ContainsKey("response") ? JsonSerializer.Serialize(parameters["response"]) : "no response: the save goes on");
         }
     }
 

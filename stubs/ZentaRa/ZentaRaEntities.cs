@@ -11,6 +11,13 @@ namespace SolreraIS.ZentaRa.Product.Core.DataComponent
         public string val1 { get; set; }
     }
 
+    public class hr_cust_md_conf
+    {
+        public string landscape { get; set; }
+        public string md_type { get; set; }
+        public string app_cat { get; set; }
+    }
+
     public class ZentaRaEntities
     {
         private static readonly Dictionary<Type, IList> sets = new Dictionary<Type, IList>();
@@ -19,6 +26,11 @@ namespace SolreraIS.ZentaRa.Product.Core.DataComponent
         public List<base_cust_parameter> base_cust_parameter
         {
             get { return Set<base_cust_parameter>(); }
+        }
+
+        public List<hr_cust_md_conf> hr_cust_md_conf
+        {
+            get { return Set<hr_cust_md_conf>(); }
         }
 
         // the rows of one entity type, views included

@@ -13,16 +13,16 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
             //Parameters
             string mdType = parameters.ContainsKey("mdType") ? (string)parameters["mdType"] : "";
             string landscape = parameters.ContainsKey("landscape") ? (string)parameters["landscape"] : "";
-            SoldeVex.ZentaRa.Product.Core.DataComponent.ZentaRaEntities ent = parameters.ContainsKey("ent") ? (SoldeVex.ZentaRa.Product.Core.DataComponent.ZentaRaEntities)parameters["ent"] : null;
-            SoldeVex.ZentaRa.Product.Core.BusinessComponent.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ? (SoldeVex.ZentaRa.Product.Core.BusinessComponent.InfotypeMode)parameters["itypeMode"] : 0;
+            SolreraIS.ZentaRa.Product.Core.DataComponent.ZentaRaEntities ent = parameters.ContainsKey("ent") ? (SolreraIS.ZentaRa.Product.Core.DataComponent.ZentaRaEntities)parameters["ent"] : null;
+            SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ? (SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode)parameters["itypeMode"] : 0;
             bool integrate = parameters.ContainsKey("integrate") ? (bool)parameters["integrate"] : false;
             bool forceAction = parameters.ContainsKey("forceAction") ? (bool)parameters["forceAction"] : false;
             Dictionary<string, object> keyEntity = parameters.ContainsKey("keyEntity") ? (Dictionary<string, object>)parameters["keyEntity"] : new Dictionary<string, object>();
             Dictionary<string, object> dataEntity = parameters.ContainsKey("dataEntity") ? (Dictionary<string, object>)parameters["dataEntity"] : new Dictionary<string, object>();
 
             //Query Conf
-            SoldeVex.ZentaRa.Product.Core.DataContract.MinovaResult minovaResult = new SoldeVex.ZentaRa.Product.Core.DataContract.MinovaResult();
-            SoldeVex.ZentaRa.Product.Core.DataContract.MessageResult response = new SoldeVex.ZentaRa.Product.Core.DataContract.MessageResult();
+            SolreraIS.ZentaRa.Product.Core.DataContract.MinovaResult minovaResult = new SolreraIS.ZentaRa.Product.Core.DataContract.MinovaResult();
+            SolreraIS.ZentaRa.Product.Core.DataContract.MessageResult response = new SolreraIS.ZentaRa.Product.Core.DataContract.MessageResult();
             response.code = "";
             response.text = "";
             response.type = "S";
@@ -51,6 +51,38 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// aturan TM: tanggal mulai tidak boleh setelah tanggal akhir (E), periode yang tumpang tindih pada insert minta konfirmasi (W, action 1)
+        /// </summary>
+        public virtual SolreraIS.ZentaRa.Product.Core.DataContract.MessageResult ValidateInputWithTimeManagementPolicy(SolreraIS.ZentaRa.Product.Core.DataComponent.ZentaRaEntities ent, bool integrate, string mdType, SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode itypeMode, Dictionary<string, object> keyEntity, Dictionary<string, object> dataEntity)
+        {
+            SolreraIS.ZentaRa.Product.Core.DataContract.MessageResult response = new SolreraIS.ZentaRa.Product.Core.DataContract.MessageResult();
+            response.code = "";
+            response.text = "";
+            response.type = "S";
+            response.action = "";
+
+            string emp_id = dataEntity.ContainsKey("emp_id") ? (string)dataEntity["emp_id"] : "";
+            string start_date = dataEntity.ContainsKey("start_date") ? (string)dataEntity["start_date"] : "";
+            string end_date = dataEntity.ContainsKey("end_date") ? (string)dataEntity["end_date"] : "";
+
+            if (string.CompareOrdinal(start_date, end_date) > 0)
+            {
+                response.type = "E";
+                response.text = "Start date " + start_date + " is after end date " + end_date;
+                return response;
+            }
+
+            if (itypeMode == SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode.Insert
+                && ent.MasterData(mdType).Any(x => (string)x["emp_id"] == emp_id && string.CompareOrdinal((string)x["start_date"], end_date) <= 0 && string.CompareOrdinal((string)x["end_date"], start_date) >= 0))
+            {
+                response.type = "W";
+                response.action = "1";
+                response.text = "Employee " + emp_id + " already has " + mdType + " data overlapping " + start_date + " - " + end_date + ", save anyway?";
+            }
+            return response;
         }
     }
 }
