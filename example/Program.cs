@@ -52,7 +52,11 @@ public class Program
         }
         else if (args[2] == "transfer")
         {
-            hr_tm.TM_to_Payroll(args[3], args[4], args[5], args[6], args[7], args[8], args[9], args[10]);
+            string _err = hr_tm.TM_to_Payroll(args[3], args[4], args[5], args[6], args[7], args[8], args[9], args[10]);
+            if (_err != "")
+            {
+                Console.Error.WriteLine("transfer failed, nothing written: " + _err);
+            }
             foreach (Dictionary<string, object> row in db.MasterData("empmd0005"))
             {
                 Console.WriteLine(JsonSerializer.Serialize(row));

@@ -79,7 +79,7 @@ public class HR_TM_Tests : IDisposable
     {
         Assert.Equal("", hr_tm.TM_to_Payroll("20261031", "20261001", "20261031", "E001", "E003", "", "", ""));
 
-        Assert.Equal(new[] { "E001 4101 250000", "E001 4102 30000", "E001 4103 20000", "E003 4101 120000", "E003 4104 45000", "E003 4105 300000" }, WageRows());
+        Assert.Equal(new[] { "E001 4101 250000", "E001 4102 30000", "E001 4103 20000", "E002 4102 5000", "E002 4103 5000", "E003 4101 120000", "E003 4104 45000", "E003 4105 300000" }, WageRows());
         Dictionary<string, object> first = db.MasterData("empmd0005")[0];
         Assert.Equal("DEV", first["landscape"]);
         Assert.Equal("20261031", first["start_date"]);
@@ -108,11 +108,12 @@ public class HR_TM_Tests : IDisposable
     }
 
     [Fact]
-    public void A_missing_basic_salary_wage_type_writes_nothing()
+    public void A_missing_basic_salary_wage_type_writes_nothing_and_says_why()
     {
         db.base_cust_parameter.RemoveAll(p => p.param == "DORRILIN_WAGE_TYPE_BS_TM_to_PY");
 
-        Assert.Equal("", hr_tm.TM_to_Payroll("20261031", "20261001", "20261031", "E001", "E003", "", "", ""));
+        // E002's meal and transport rows are written before E003's basic-salary row fails
+        Assert.Contains("wage_type", hr_tm.TM_to_Payroll("20261031", "20261001", "20261031", "E002", "E003", "", "", ""));
 
         Assert.Empty(db.MasterData("empmd0005"));
     }

@@ -110,7 +110,7 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
 
                 foreach (var item in _att_data)
                 {
-                    if (item._bs_ded != decimal.Zero)
+                    if (item._bs_ded != decimal.Zero || item._ml_ded != decimal.Zero || item._tr_ded != decimal.Zero || item._potovertime != decimal.Zero || item._uangsisacuti != decimal.Zero)
                     {
                         string keys_st = "empmd0005";
                         bool is_key_st = true;
@@ -140,7 +140,10 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
 
 
                         HR_Core hr = new HR_Core(_landscape, _userId);
-                        hr.InsertMasterData(keys_st, keys_stmd, fields_stmd_wage, is_key_st, is_key_in, ref result);
+                        if (item._bs_ded != decimal.Zero)
+                        {
+                            hr.InsertMasterData(keys_st, keys_stmd, fields_stmd_wage, is_key_st, is_key_in, ref result);
+                        }
 
 
                         if (item._ml_ded != decimal.Zero && _wage_type_MEAL_TM_to_PY != null)
@@ -283,9 +286,10 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
 
                 SolreraTransaction.Commit();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 SolreraTransaction.Rollback();
+                _err = ex.Message;
             }
             finally
             {
