@@ -14,7 +14,7 @@ namespace DORRILIN.ZentaRa.Extended.HR.TM
             string mdType = parameters.ContainsKey("mdType") ? (string)parameters["mdType"] : "";
             string landscape = parameters.ContainsKey("landscape") ? (string)parameters["landscape"] : "";
             SolreraIS.ZentaRa.Product.Core.DataComponent.ZentaRaEntities ent = parameters.ContainsKey("ent") ? (SolreraIS.ZentaRa.Product.Core.DataComponent.ZentaRaEntities)parameters["ent"] : null;
-            SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ? (SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode)parameters["itypeMode"] : 0;
+            SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode itypeMode = parameters.ContainsKey("itypeMode") ? (SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode)parameters["itypeMode"] : SolreraIS.ZentaRa.Product.Core.BusinessComponent.InfotypeMode.Insert;
             bool integrate = parameters.ContainsKey("integrate") ? (bool)parameters["integrate"] : false;
             bool forceAction = parameters.ContainsKey("forceAction") ? (bool)parameters["forceAction"] : false;
             Dictionary<string, object> keyEntity = parameters.ContainsKey("keyEntity") ? (Dictionary<string, object>)parameters["keyEntity"] : new Dictionary<string, object>();
